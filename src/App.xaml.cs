@@ -32,7 +32,6 @@ namespace Pegasus
     /// </summary>
     public partial class App : PrismApplication
     {
-        MeasureServerConnector _serverConnector = null;
         IModuleCatalog _moduleCatalog;
 
         Mutex _mutex;
@@ -72,6 +71,27 @@ namespace Pegasus
             string PathAndFile = Path.Combine(SystemConstants.CommonAppFolder, logFile);
             strException = strException + Environment.NewLine;
             File.AppendAllText(PathAndFile, strException);
+        }
+
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            // The logger is configured first, so that everything after it can log.
+            Log.Logger = new LoggerConfiguration()
+                .MinimumLevel.Debug()
+                .WriteTo.File(Path.Combine(SystemConstants.CommonAppFolder, "Pegasus-.log"), rollingInterval: RollingInterval.Day)
+                .CreateLogger();
+
+            SetLanguage();
+            GetSecurityConfiguration();
+
+            containerRegistry.RegisterInstance(ConfigureBus());
+            containerRegistry.RegisterSingleton<ISecurityService, CurrentUserSecurityService>();
+            // The clients are singletons: the bus's consumer factories and the view model share them.
+            containerRegistry.RegisterSingleton<IDataEngineClient, DataEngineClient>();
+            containerRegistry.RegisterSingleton<IMeasureEngineClient, MeasureEngineClient>();
+            containerRegistry.RegisterSingleton<IConnectionStateClient, ConnectionStateClient>();
+            containerRegistry.RegisterSingleton<IInstrumentConfigClient, InstrumentConfigClient>();
+            containerRegistry.RegisterSingleton<ISignatureEngineClient, SignatureEngineClient>();
         }
 
         protected override void ConfigureModuleCatalog(IModuleCatalog moduleCatalog)
@@ -162,7 +182,7 @@ namespace Pegasus
 
             if (dataSecurityEntitlement == DataSecurityEntitlement.Distributed)
                 if (GlobalSettings.DataSecurityServerName == string.Empty)
-                    dataSecurityEntitlement = DataSecurityEntitlement.Local;
+                    GlobalSettings.DataSecurityEntitlement = DataSecurityEntitlement.Local;
         }
 
         private IBus ConfigureBus()
@@ -174,7 +194,7 @@ namespace Pegasus
             IBusControl busControl =
                 BusConfigurator.ConfigureBus((cfg, host) =>
                 {
-                    cfg.ReceiveEndpoint(host, "pegasusclient", e =>
+                    cfg.ReceiveEndpoint("pegasusclient", e =>
                     {
                         // Messages queued while the client was not running are discarded when the
                         // endpoint starts.

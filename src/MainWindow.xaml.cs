@@ -9,10 +9,8 @@ using System.Windows.Media;
 using Pegasus.Client.Core.CommonUI;
 using Pegasus.Common.Constants;
 using NanoDropOne.Clients.Core.Interfaces.Notifications;
-using NanoDropOne.Clients.Core.Interfaces.Resources;
 using Pegasus.Client.Core.Resources.Localization;
 using Prism.Events;
-using Pegasus.Client.Core.Infrastructure.Interfaces;
 using SecurityInterfaces;
 using Pegasus.Client.Core.Resources;
 
@@ -23,7 +21,7 @@ namespace Pegasus
     /// </summary>
     public partial class MainWindow : Window
     {
-        public MainWindow()
+        public MainWindow(IEventAggregator eventAggregator)
         {
             try
             {
@@ -47,6 +45,7 @@ namespace Pegasus
             // Tab stops are changed only after the first render, when the dashboard's visual tree
             // has been built.
             ContentRendered += MainWindow_ContentRendered;
+            eventAggregator.GetEvent<NotifyNavigationEvent>().Subscribe(HandleNotifyNavigationEvent);
             GlobalSettings.MainWindow = this;
         }
 

@@ -12,6 +12,6 @@ namespace Pegasus.Properties {
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("None")]
-        public CalraLio.Clients.Core.Interfaces.Security.DataSecurityEntitlement DataSecurityEntitlement => ((CalraLio.Clients.Core.Interfaces.Security.DataSecurityEntitlement)(this["DataSecurityEntitlement"]));
+        public NanoDropOne.Clients.Core.Interfaces.Security.DataSecurityEntitlement DataSecurityEntitlement => ((NanoDropOne.Clients.Core.Interfaces.Security.DataSecurityEntitlement)(this["DataSecurityEntitlement"]));
     }
 }

@@ -1,0 +1,75 @@
+// Stand-in for Prism's event aggregator (Prism.Events): no version of Prism is served here.
+using System;
+using System.Collections.Generic;
+
+namespace Prism.Events
+{
+    /// <summary>
+    /// Hands out one instance of each event type.
+    /// </summary>
+    public interface IEventAggregator
+    {
+        TEventType GetEvent<TEventType>() where TEventType : new();
+    }
+
+    /// <summary>
+    /// Keeps the events, created on first request.
+    /// </summary>
+    public class EventAggregator : IEventAggregator
+    {
+        private readonly Dictionary<Type, object> _events = new Dictionary<Type, object>();
+
+        public TEventType GetEvent<TEventType>() where TEventType : new()
+        {
+            lock (_events)
+            {
+                if (!_events.TryGetValue(typeof(TEventType), out var existing))
+                {
+                    existing = new TEventType();
+                    _events.Add(typeof(TEventType), existing);
+                }
+
+                return (TEventType)existing;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Identifies a subscription.
+    /// </summary>
+    public sealed class SubscriptionToken
+    {
+    }
+
+    /// <summary>
+    /// An event that calls each subscriber, on the publisher's thread, in the order they subscribed.
+    /// </summary>
+    public class PubSubEvent<TPayload>
+    {
+        private readonly List<Action<TPayload>> _subscribers = new List<Action<TPayload>>();
+
+        public SubscriptionToken Subscribe(Action<TPayload> action)
+        {
+            lock (_subscribers)
+            {
+                _subscribers.Add(action);
+            }
+
+            return new SubscriptionToken();
+        }
+
+        public void Publish(TPayload payload)
+        {
+            Action<TPayload>[] subscribers;
+            lock (_subscribers)
+            {
+                subscribers = _subscribers.ToArray();
+            }
+
+            foreach (var subscriber in subscribers)
+            {
+                subscriber(payload);
+            }
+        }
+    }
+}
