@@ -85,8 +85,6 @@ namespace Prism.Ioc
     public interface IContainerProvider
     {
         T Resolve<T>();
-
-        object Resolve(Type type);
     }
 
     /// <summary>

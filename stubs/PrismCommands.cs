@@ -49,11 +49,11 @@ namespace Prism.Commands
             command.CanExecuteChanged += (sender, e) => CanExecuteChanged?.Invoke(this, e);
         }
 
-        public bool CanExecute(object parameter) => _commands.Any() && _commands.All(c => c.CanExecute(parameter));
+        public bool CanExecute(object parameter) => _commands.All(c => c.CanExecute(parameter));
 
         public void Execute(object parameter)
         {
-            foreach (var command in _commands.ToList())
+            foreach (var command in _commands)
             {
                 command.Execute(parameter);
             }

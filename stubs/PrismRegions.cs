@@ -71,8 +71,6 @@ namespace Prism.Regions
         public static readonly DependencyProperty RegionNameProperty = DependencyProperty.RegisterAttached(
             "RegionName", typeof(string), typeof(RegionManager), new PropertyMetadata(OnRegionNameChanged));
 
-        public static string GetRegionName(DependencyObject target) => (string)target.GetValue(RegionNameProperty);
-
         public static void SetRegionName(DependencyObject target, string value) => target.SetValue(RegionNameProperty, value);
 
         private static void OnRegionNameChanged(DependencyObject target, DependencyPropertyChangedEventArgs e)

@@ -45,7 +45,7 @@ namespace Pegasus.Client.Core.Infrastructure
         /// </summary>
         public static void InitFromExperimentSetup(Dictionary<string, object> settings)
         {
-            if (settings != null && settings.TryGetValue("UseCuvette", out object useCuvette))
+            if (settings.TryGetValue("UseCuvette", out object useCuvette))
             {
                 UseCuvette = Convert.ToBoolean(useCuvette);
             }
