@@ -142,7 +142,7 @@ namespace Prism.Modularity
     /// </summary>
     public interface IModuleCatalog
     {
-        IModuleCatalog AddModule<T>(InitializationMode mode) where T : IModule;
+        void AddModule<T>(InitializationMode mode) where T : IModule;
     }
 
     /// <summary>
@@ -152,10 +152,9 @@ namespace Prism.Modularity
     {
         private readonly List<Type> _modules = new List<Type>();
 
-        public IModuleCatalog AddModule<T>(InitializationMode mode) where T : IModule
+        public void AddModule<T>(InitializationMode mode) where T : IModule
         {
             _modules.Add(typeof(T));
-            return this;
         }
 
         internal void InitializeModules(UnityContainerExtension container)

@@ -60,7 +60,7 @@ namespace Prism.Regions
     {
         RegionCollection Regions { get; }
 
-        IRegionManager AddToRegion(string regionName, object view);
+        void AddToRegion(string regionName, object view);
     }
 
     /// <summary>
@@ -82,10 +82,9 @@ namespace Prism.Regions
 
         public RegionCollection Regions { get; } = new RegionCollection();
 
-        public IRegionManager AddToRegion(string regionName, object view)
+        public void AddToRegion(string regionName, object view)
         {
             Regions[regionName].Add(view);
-            return this;
         }
     }
 }
