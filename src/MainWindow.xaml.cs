@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Pegasus.Client.Core.Infrastructure;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using Pegasus.Client.Core.CommonUI;
@@ -13,6 +15,7 @@ using Pegasus.Client.Core.Resources.Localization;
 using Prism.Events;
 using SecurityInterfaces;
 using Pegasus.Client.Core.Resources;
+using Pegasus.Client.Modules.ApplicationDashboard;
 
 namespace Pegasus
 {
@@ -92,16 +95,16 @@ namespace Pegasus
         /// </summary>
         private void DisableDashboardTabStops()
         {
-            var controls = FindVisualChildren<Control>(this);
+            var controls = FindVisualChildren<ApplicationDashboardView>(this).SelectMany(FindVisualChildren<ButtonBase>);
             foreach (var ctrl in controls)
             {
                 // Errors are swallowed one control at a time, so a single failing control does not
                 // stop the rest from being processed.
                 try
                 {
-                    // WPF gives every control a TabIndex of int.MaxValue by default. Any control
-                    // without an explicit TabIndex therefore loses its tab stop, not only the
-                    // dashboard button.
+                    // WPF gives every control a TabIndex of int.MaxValue by default. Only the
+                    // dashboard's buttons without an explicit TabIndex lose their tab stop; the
+                    // other controls of the window keep theirs.
                     if (ctrl.TabIndex == int.MaxValue)
                     {
                         ctrl.IsTabStop = false;

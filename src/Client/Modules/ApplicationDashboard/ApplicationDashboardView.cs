@@ -18,7 +18,7 @@ namespace Pegasus.Client.Modules.ApplicationDashboard
             ItemsSource = Enum.GetValues(typeof(ApplicationViewName));
             SelectionChanged += (sender, e) =>
                 eventAggregator.GetEvent<ApplicationChangeEvent>().Publish((ApplicationViewName)SelectedItem);
-            // Once the items are built, the main window takes the tab stops of the new controls.
+            // Once the items are built, the main window takes the tab stops of the dashboard's buttons.
             ItemContainerGenerator.StatusChanged += (sender, e) =>
             {
                 if (ItemContainerGenerator.Status == GeneratorStatus.ContainersGenerated)
