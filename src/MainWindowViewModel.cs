@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows;
@@ -41,7 +40,7 @@ namespace Pegasus
         private bool _isBenchConfigGot = false;
 
         /// <summary>
-        /// Prism.Sercices.Dialogs.IDialogService retrieve from Container
+        /// Prism.Services.Dialogs.IDialogService retrieve from Container
         /// </summary>
         /// 
         private IDialogService _dialogService;
@@ -66,7 +65,7 @@ namespace Pegasus
         /// </summary>
         /// <param name="eventAggregator"></param>
         /// <param name="dialogService">Prism.Services.Dialogs.IDialogService</param>
-        /// <param name="regionManager">Prism.Regions.IRegionmanager</param>
+        /// <param name="regionManager">Prism.Regions.IRegionManager</param>
         public MainWindowViewModel(IEventAggregator eventAggregator, IInstrumentConfigClient instrumentConfigClient,
             IDataEngineClient dataEngineClient, IDialogService dialogService, IRegionManager regionManager)
         {
@@ -79,13 +78,13 @@ namespace Pegasus
             //Subscribe EventAggregator
             _eventAggregator.GetEvent<PubSubEvent<IPcServiceHeartbeatAck>>().Subscribe(OnHandlePcServiceHeartbeatAck);
 
-            _ = _eventAggregator.GetEvent<PubSubEvent<IInstrumentConfigEvent>>().Subscribe(OnGetInstrumentConfig);
+            _eventAggregator.GetEvent<PubSubEvent<IInstrumentConfigEvent>>().Subscribe(OnGetInstrumentConfig);
 
-            _ = _eventAggregator.GetEvent<PubSubEvent<IExperimentSetupQueryReturnEvent>>().Subscribe(OnExperimentSetupQueryReturn);
-            _ = _eventAggregator.GetEvent<PopupLayerRequestEvent>().Subscribe(OnHandlePopupLayerRequest);
+            _eventAggregator.GetEvent<PubSubEvent<IExperimentSetupQueryReturnEvent>>().Subscribe(OnExperimentSetupQueryReturn);
+            _eventAggregator.GetEvent<PopupLayerRequestEvent>().Subscribe(OnHandlePopupLayerRequest);
 
-            _ = _eventAggregator.GetEvent<PopupLayerCloseEvent>().Subscribe(OnHandlePopupLayerClose);
-            _ = _eventAggregator.GetEvent<ApplicationChangeEvent>().Subscribe(OnApplicationChange);
+            _eventAggregator.GetEvent<PopupLayerCloseEvent>().Subscribe(OnHandlePopupLayerClose);
+            _eventAggregator.GetEvent<ApplicationChangeEvent>().Subscribe(OnApplicationChange);
 
             _eventAggregator.GetEvent<PubSubEvent<ILCStateChangedEvent>>().Subscribe(OnHandleStateChanged);
 
@@ -374,9 +373,8 @@ namespace Pegasus
             Log.Logger.Debug("MainWindowViewModel handle IExperimentSetupQueryReturnEvent");
             if (setupQueryReturn?.SetupData != null)
             {
-                // Settings is cast straight to a Dictionary, so any other runtime type throws
-                // here; a null return or null SetupData leaves the configuration unchanged.
-                ConfigurationData.InitFromExperimentSetup((Dictionary<string, object>)setupQueryReturn.SetupData.Settings);
+                // A null return or null SetupData leaves the configuration unchanged.
+                ConfigurationData.InitFromExperimentSetup(setupQueryReturn.SetupData.Settings);
             }
         }
 
