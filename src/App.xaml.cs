@@ -221,9 +221,9 @@ namespace Pegasus
                         // Pull password from Brimerel Scientific Password Management Service
                         r.Username("pegasususer");
                         // The password client is disposed as soon as the password has been read.
-                        using (var _service = new PasswordManagementClient.PasswordManagementClient())
+                        using (var service = new PasswordManagementClient.PasswordManagementClient())
                         {
-                            r.Password(MqConstants.Password("localhost", _service).Decrypt());
+                            r.Password(MqConstants.Password("localhost", service).Decrypt());
                         }
                     }
                     catch(Exception ex)

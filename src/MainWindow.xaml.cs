@@ -130,7 +130,7 @@ namespace Pegasus
                     var child = VisualTreeHelper.GetChild(depObj, i);
                     // The search is depth-first. A match is yielded before its own descendants,
                     // and those descendants are still searched.
-                    if (child != null && child is T asT)
+                    if (child is T asT)
                         yield return asT;
                     foreach (var childOfChild in FindVisualChildren<T>(child))
                         yield return childOfChild;
