@@ -35,27 +35,18 @@ namespace Prism.Events
     }
 
     /// <summary>
-    /// Identifies a subscription.
-    /// </summary>
-    public sealed class SubscriptionToken
-    {
-    }
-
-    /// <summary>
     /// An event that calls each subscriber, on the publisher's thread, in the order they subscribed.
     /// </summary>
     public class PubSubEvent<TPayload>
     {
         private readonly List<Action<TPayload>> _subscribers = new List<Action<TPayload>>();
 
-        public SubscriptionToken Subscribe(Action<TPayload> action)
+        public void Subscribe(Action<TPayload> action)
         {
             lock (_subscribers)
             {
                 _subscribers.Add(action);
             }
-
-            return new SubscriptionToken();
         }
 
         public void Publish(TPayload payload)
